@@ -73,14 +73,14 @@ namespace IXVEVO.SCCM.DeviceGroup
                     // assembly or mscorlib.
                     UIElement automatic = Activator.CreateInstance(Type.GetType("IXVEVO.SCCM.DeviceGroup.View.Content.AutomaticDiscovery")) as UIElement;
                     ui_Content.Children.Add(automatic);
-                    dataSource.DiscoveryMode = (uint)DiscoverMode.AUTOMATIC;
+                    dataSource.DiscoveryMode = (int)DiscoverMode.AUTOMATIC;
 
                 }
                 else if (selectItem.Tag.ToString() == "Manual")
                 {
                     UIElement manual = Activator.CreateInstance(Type.GetType("IXVEVO.SCCM.DeviceGroup.View.Content.ManualDiscovery")) as UIElement;
                     ui_Content.Children.Add(manual);
-                    dataSource.DiscoveryMode = (uint)DiscoverMode.MANUA;
+                    dataSource.DiscoveryMode = (int)DiscoverMode.MANUA;
                 }
             }
         }

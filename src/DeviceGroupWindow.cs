@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows;
 using IXVEVO.SCCM.DeviceGroup.Control;
-using IXVEVO.SCCM.Asset.AssetDetection;
 using IXVEVO.SCCM.Asset;
 using IXVEVO.SCCM.DeviceGroup.ViewModel;
 
@@ -77,9 +76,9 @@ namespace IXVEVO.SCCM.DeviceGroup
                 MainViewVM nodeItem = e.AddedItems[0] as MainViewVM;
                 nodeItem.IsEnable = true;
                 //refresh all device in default view
-                if (nodeItem.vmType == ViewModelType.DEVICE_VIEW)
+                if (nodeItem.vmType == ViewModelType.DEVICE_LIST)
                 {
-                    // A DEVICE_VIEW item is assumed to be a DeviceListVM; any other type makes
+                    // A DEVICE_LIST item is assumed to be a DeviceListVM; any other type makes
                     // device null here.
                     DeviceListVM device = e.AddedItems[0] as DeviceListVM;
                     bool ret = await device.DeviceRefresh();

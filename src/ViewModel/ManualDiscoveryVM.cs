@@ -8,8 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 
 using IXVEVO.SCCM.Asset.ViewModel;
-using IXVEVO.SCCM.Asset.ViewModel.Command;
-using IXVEVO.SCCM.Asset.View.UI;
 
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;

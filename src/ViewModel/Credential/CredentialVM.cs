@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Windows.Controls;
 
 using IXVEVO.SCCM.Asset.ViewModel;
-using IXVEVO.SCCM.Asset.View.UI;
 
 using IXVEVO.SCCM.SELBELIAInterface;
 using IXVEVO.Selbelia.Web.CredentialMgmt;
