@@ -43,7 +43,7 @@ namespace IXVEVO.SCCM.DeviceGroup.View.Content
             }
             if ((!string.IsNullOrEmpty(xx.IpAddress)) && (string.IsNullOrEmpty(yy.IpAddress)))
             {
-                if (false == _direction)
+                if (true == _direction)
                 {
                     return -1;
                 }
@@ -51,9 +51,9 @@ namespace IXVEVO.SCCM.DeviceGroup.View.Content
             }
             if ((string.IsNullOrEmpty(xx.IpAddress)) && (!string.IsNullOrEmpty(yy.IpAddress)))
             {
-                // Equals -1 when ascending and 1 when descending, mirroring the opposite case
+                // Equals 1 when ascending and -1 when descending, mirroring the opposite case
                 // above.
-                return ((true == _direction) ? 1 : -1) * (-1);
+                return ((true == _direction) ? 1 : -1);
             }
 
             string[] x_iplist = xx.IpAddress.Split('.');
@@ -105,7 +105,7 @@ namespace IXVEVO.SCCM.DeviceGroup.View.Content
             }
             if ((!string.IsNullOrEmpty(xx.LastAssessedDate)) && (string.IsNullOrEmpty(yy.LastAssessedDate)))
             {
-                if (false == _direction)
+                if (true == _direction)
                 {
                     return -1;
                 }
@@ -113,7 +113,7 @@ namespace IXVEVO.SCCM.DeviceGroup.View.Content
             }
             if ((string.IsNullOrEmpty(xx.LastAssessedDate)) && (!string.IsNullOrEmpty(yy.LastAssessedDate)))
             {
-                return ((true == _direction) ? 1 : -1) * (-1);
+                return ((true == _direction) ? 1 : -1);
             }
 
             var dt1 = Convert.ToDateTime(xx.LastAssessedDate);
@@ -233,7 +233,7 @@ namespace IXVEVO.SCCM.DeviceGroup.View.Content
             }
             if ((!string.IsNullOrEmpty(xxValue)) && (string.IsNullOrEmpty(yyValue)))
             {
-                if (false == _direction)
+                if (true == _direction)
                 {
                     return -1;
                 }
@@ -241,7 +241,7 @@ namespace IXVEVO.SCCM.DeviceGroup.View.Content
             }
             if ((string.IsNullOrEmpty(xxValue)) && (!string.IsNullOrEmpty(yyValue)))
             {
-                return ((true == _direction) ? 1 : -1) * (-1);
+                return ((true == _direction) ? 1 : -1);
             }
             return ((true == _direction) ? 1 : -1) * xxValue.CompareTo(yyValue);
         }
