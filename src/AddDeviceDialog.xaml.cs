@@ -20,6 +20,9 @@ namespace IXVEVO.SCCM.DeviceGroup
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
             AddDeviceDialogVM dataSource = DataContext as AddDeviceDialogVM;
+            // Selected here, since ComboBox_SelectionChanged ignores a selection made while
+            // InitializeComponent runs: the dialog opens on the automatic page.
+            ui_DiscoverTypeCombo.SelectedIndex = 0;
         }
 
         private void OnCancelButtonClicked(object sender, RoutedEventArgs args)
@@ -72,6 +75,7 @@ namespace IXVEVO.SCCM.DeviceGroup
                     // Type.GetType with a namespace-qualified name only resolves types in this
                     // assembly or mscorlib.
                     UIElement automatic = Activator.CreateInstance(Type.GetType("IXVEVO.SCCM.DeviceGroup.View.Content.AutomaticDiscovery")) as UIElement;
+                    ((FrameworkElement)automatic).DataContext = dataSource.VMList[0];
                     ui_Content.Children.Add(automatic);
                     dataSource.DiscoveryMode = (int)DiscoverMode.AUTOMATIC;
 
@@ -79,6 +83,7 @@ namespace IXVEVO.SCCM.DeviceGroup
                 else if (selectItem.Tag.ToString() == "Manual")
                 {
                     UIElement manual = Activator.CreateInstance(Type.GetType("IXVEVO.SCCM.DeviceGroup.View.Content.ManualDiscovery")) as UIElement;
+                    ((FrameworkElement)manual).DataContext = dataSource.VMList[1];
                     ui_Content.Children.Add(manual);
                     dataSource.DiscoveryMode = (int)DiscoverMode.MANUA;
                 }

@@ -297,7 +297,7 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
         public int NumberOfHops
         {
             get { return numberOfHops; }
-            set { numberOfHops = value; OnPropertyChanged("NumberOfHops"); }
+            set { numberOfHops = value; OnPropertyChanged("NumberOfHops"); this.ParentVM.SaveButtonChange(); }
         }
         public bool GetEmptyHopState()
         {
