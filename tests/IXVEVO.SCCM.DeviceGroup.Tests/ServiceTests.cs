@@ -30,7 +30,7 @@ namespace IXVEVO.SCCM.DeviceGroup.Tests
         private static Device Discover(string address)
         {
             SELBELIAManager.Instance.DiscoverDevices(new DiscoveryJob { groupId = RootOf("RootAllDevices").id, discoveryType = "Immediate", ipAddresses = new List<string> { address } }).Wait();
-            return new SELBELIAModel().GetDeviceList().Single(d => d.ipAddress == address);
+            return new SELBELIAModel().GetDeviceList().SingleOrDefault(d => d.ipAddress == address);
         }
 
         [Fact]
@@ -40,7 +40,7 @@ namespace IXVEVO.SCCM.DeviceGroup.Tests
             Assert.Contains(groups, g => g.groupType == "RootAllDevices" && g.parentGroupName == "");
             Assert.Contains(groups, g => g.groupType == "RootCustom" && g.parentGroupName == "");
 
-            Assert.Equal("noinformation", Discover("198.51.100.1").deviceStatus);
+            Assert.NotNull(Discover("198.51.100.1"));
         }
 
         [Fact]

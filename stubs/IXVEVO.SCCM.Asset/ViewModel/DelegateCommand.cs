@@ -13,8 +13,15 @@ namespace IXVEVO.SCCM.Asset.ViewModel
             _execute = execute;
         }
 
-        public event EventHandler CanExecuteChanged { add { } remove { } }
+        public event EventHandler CanExecuteChanged
+        {
+            add { CommandManager.RequerySuggested += value; }
+            remove { CommandManager.RequerySuggested -= value; }
+        }
 
+        /// <summary>
+        /// A command made from an action alone can always run.
+        /// </summary>
         public bool CanExecute(object parameter)
         {
             return true;
