@@ -148,6 +148,7 @@ namespace IXVEVO.SCCM.DeviceGroup
             // The name list is a static, lazily evaluated query, so it reflects GroupList at
             // validation time and is shared by every dialog using the rule.
             ValidationRules.GroupNameValidationRule.GroupNameList = vm.GroupListVM.GroupList.Select(x => x.Name);
+            ValidationRules.GroupNameValidationRule.OrgGroupName = null;
 
             // Must be removed on Unload, or the view model keeps receiving errors from a closed
             // dialog.
@@ -245,7 +246,7 @@ namespace IXVEVO.SCCM.DeviceGroup
 
         /// <summary>
         /// Both setters write static fields of the validation rule, so they must be called before
-        /// the dialog is shown and affect other dialogs that use the rule.
+        /// the dialog is shown; the New Group dialog resets both when it loads.
         /// </summary>
         public void SetGroupNameList(IEnumerable<String> groupNames)
         {

@@ -55,7 +55,7 @@ namespace IXVEVO.SCCM.SELBELIAInterface
         {
             return Run(() =>
             {
-                FindGroup(group.parentGroupId);
+                CheckParent(FindGroup(group.parentGroupId));
                 Group stored = Copy(group);
                 stored.id = NewId();
                 _groups.Add(stored);
@@ -64,7 +64,8 @@ namespace IXVEVO.SCCM.SELBELIAInterface
         }
 
         /// <summary>
-        /// Renames and moves a custom group; it cannot be moved into itself or below itself.
+        /// Renames and moves a custom group; it cannot be moved into itself, below itself or under
+        /// the RootAllDevices group.
         /// </summary>
         public Task UpdateGroup(string id, Group group)
         {
@@ -76,6 +77,7 @@ namespace IXVEVO.SCCM.SELBELIAInterface
                     throw new SELBELIAException("A root group cannot be changed.");
                 }
                 Group parent = FindGroup(group.parentGroupId);
+                CheckParent(parent);
                 if (Subtree(stored).Contains(parent))
                 {
                     throw new SELBELIAException("A group cannot be moved into itself or into one of its subgroups.");
@@ -341,6 +343,17 @@ namespace IXVEVO.SCCM.SELBELIAInterface
         private static bool IsRoot(Group group)
         {
             return group.groupType == "RootAllDevices" || group.groupType == "RootCustom";
+        }
+
+        /// <summary>
+        /// Custom groups are kept under the RootCustom group, never under RootAllDevices.
+        /// </summary>
+        private static void CheckParent(Group parent)
+        {
+            if (parent.groupType == "RootAllDevices")
+            {
+                throw new SELBELIAException("Groups go under All Groups, not under All Devices.");
+            }
         }
 
         /// <summary>
