@@ -13,6 +13,7 @@ namespace IXVEVO.SCCM.SELBELIAInterface.Resources
             { "invalidgroupname", "The group name holds a character that is not allowed." },
             { "duplicatedgroupname", "A group with this name already exists." },
             { "devstatusnoinformation", "No Information" },
+            { "SupportStatusunknown", "Unknown" },
         };
 
         public static MUIManager Instance

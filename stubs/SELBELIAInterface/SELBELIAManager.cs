@@ -392,6 +392,7 @@ namespace IXVEVO.SCCM.SELBELIAInterface
                 discoveryDate = DateTime.Now.ToString("s"),
                 deviceStatus = "noinformation",
                 deviceStatusExtended = "noinformation",
+                deviceSupportedStatus = "unknown",
                 assessmentStatus = "",
                 lastAssessedDate = "9999-12-31T00:00:00",
             };
