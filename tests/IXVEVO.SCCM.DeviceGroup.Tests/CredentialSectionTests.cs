@@ -54,6 +54,19 @@ namespace IXVEVO.SCCM.DeviceGroup.Tests
             Assert.Equal(Tuple.Create(true, ""), section.Send());
         }
 
+        [Theory]
+        [MemberData(nameof(Sections))]
+        public void ReloadedSettingsDropAnEntryTheViewRejected(Type type, string secretProperty)
+        {
+            Section section = new Section(type, secretProperty, false);
+            section.Enabled = true;
+            section.Call("Notify" + secretProperty + "Validaton", false);
+            Assert.False(section.IsValid);
+
+            section.Load(true);
+            Assert.True(section.IsValid);
+        }
+
         /// <summary>
         /// One section with no parent, loaded as the service sends it (secret blank), driven
         /// through the members all sections share; the fields of what it sends are found by name.
@@ -69,6 +82,11 @@ namespace IXVEVO.SCCM.DeviceGroup.Tests
                 _vm = Activator.CreateInstance(type, new object[] { null });
                 _secret = type.GetProperty(secretProperty);
                 _setting = type.BaseType.GetGenericArguments()[0];
+                Load(storedOn);
+            }
+
+            public void Load(bool storedOn)
+            {
                 object stored = Activator.CreateInstance(_setting);
                 Field(f => f.FieldType == typeof(bool) && f.Name.EndsWith("Set")).SetValue(stored, storedOn);
                 Field(f => f.FieldType == typeof(string)).SetValue(stored, "");
@@ -83,6 +101,11 @@ namespace IXVEVO.SCCM.DeviceGroup.Tests
             public string Secret
             {
                 set { _secret.SetValue(_vm, value); }
+            }
+
+            public bool IsValid
+            {
+                get { return (bool)_vm.GetType().GetProperty("IsValid").GetValue(_vm); }
             }
 
             public bool IsChanged()
@@ -110,7 +133,7 @@ namespace IXVEVO.SCCM.DeviceGroup.Tests
                 return _setting.GetFields().Single(match);
             }
 
-            private object Call(string method, params object[] args)
+            public object Call(string method, params object[] args)
             {
                 return _vm.GetType().GetMethod(method).Invoke(_vm, args);
             }

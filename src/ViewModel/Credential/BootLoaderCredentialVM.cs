@@ -126,6 +126,9 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel.Credential
 
             BootLoadercredential orgTmp = org as BootLoadercredential;
 
+            // The backing field is reset first, directly, so the refreshes that loading raises
+            // already see the loaded value as valid.
+            isBootPasswordValidate = true;
             // The password is set before SettingEnabled so the refresh triggered by the latter
             // sees the loaded value.
             BootPassword = orgTmp.password;
@@ -134,8 +137,6 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel.Credential
             CurrentCredential.isPasswordUpdated = orgTmp.isPasswordUpdated;
 
             
-            // Set on the field directly to reset validation state without raising another refresh.
-            isBootPasswordValidate = true;
         }
 
         public override BootLoadercredential GetChangedSetting()

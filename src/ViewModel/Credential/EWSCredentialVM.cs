@@ -124,14 +124,14 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel.Credential
                 return;
             }
             Ewscredential setting = org as Ewscredential;
+            // The backing field is reset first, directly, so the refreshes that loading raises
+            // already see the loaded value as valid.
+            isEWSPasswordValidate = true;
             // Password is set before SettingEnabled so the refresh triggered by the switch sees
             // it.
             EWSPassword = setting.password;
             SettingEnabled = setting.isPasswordSet;
             CurrentCredential.isPasswordUpdated = setting.isPasswordUpdated;
-            // Backing field is written directly so loaded values start valid without another
-            // refresh.
-            isEWSPasswordValidate = true;
 
         }
         public override Ewscredential GetChangedSetting()

@@ -128,14 +128,14 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel.Credential
                 return;
             }
             FileSystemCredential setting = org as FileSystemCredential;
+            // The backing field is reset first, directly, so the refreshes that loading raises
+            // already see the loaded value as valid.
+            isFilePasswordValidate = true;
             // Password is set before SettingEnabled so the refresh triggered by the switch sees
             // the loaded password.
             FilePassword = setting.password;
             SettingEnabled = setting.isPasswordSet;
             CurrentCredential.isPasswordUpdated = setting.isPasswordUpdated;
-            // Loaded values start valid; the backing field is written directly to skip another
-            // refresh.
-            isFilePasswordValidate = true;
         }
         public override FileSystemCredential GetChangedSetting()
         {

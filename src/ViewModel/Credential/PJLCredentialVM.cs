@@ -124,14 +124,14 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel.Credential
                 return;
             }
             Pjlcredential setting = org as Pjlcredential;
+            // The backing field is reset first, directly, so the refreshes that loading raises
+            // already see the loaded value as valid.
+            isPJLPasswordValidate = true;
             // Password is set before SettingEnabled so the refresh triggered by the switch sees
             // it.
             PJLPassword = setting.password;
             SettingEnabled = setting.isPasswordSet;
             CurrentCredential.isPasswordUpdated = setting.isPasswordUpdated;
-            // Backing field is written directly so loaded values start valid without another
-            // refresh.
-            isPJLPasswordValidate = true;
         }
         public override Pjlcredential GetChangedSetting()
         {

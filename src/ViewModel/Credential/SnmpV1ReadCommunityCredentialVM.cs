@@ -128,12 +128,12 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel.Credential
                 return;
             }
             var setting = org as SnmpV1ReadCommunityDevicecredential;
+            // The backing field is reset first, directly, so the refreshes that loading raises
+            // already see the loaded value as valid.
+            isReadCommPasswordValidate = true;
             ReadCommPassword = setting.readCommunityName;
             SettingEnabled = setting.isSnmpV1GetCommunityNameSet;
             CurrentCredential.isSnmpV1GetCommunityNameUpdated = setting.isSnmpV1GetCommunityNameUpdated;
-            // The backing field is reset directly, skipping the setter, so no refresh or
-            // notification is raised for the loaded value.
-            isReadCommPasswordValidate = true;
         }
         /// <summary>
         /// Marks the credential updated only when IsChanged is true; a disabled setting is sent

@@ -127,12 +127,12 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel.Credential
                 return;
             }
             var setting = org as SnmpV1ReadWriteCommunityDeviceCredential;
+            // The backing field is reset first, directly, so the refreshes that loading raises
+            // already see the loaded value as valid.
+            isReadWriteCommPasswordValidate = true;
             ReadWriteCommPassword = setting.readWriteCommunityName;
             SettingEnabled = setting.isSnmpV1SetCommunityNameSet;
             CurrentCredential.isSnmpV1SetCommunityNameSetUpdated = setting.isSnmpV1SetCommunityNameSetUpdated;
-            // The backing field is reset directly, skipping the setter, so no refresh or
-            // notification is raised for the loaded value.
-            isReadWriteCommPasswordValidate = true;
         }
         /// <summary>
         /// Marks the credential updated only when IsChanged is true; a disabled setting is sent
