@@ -730,12 +730,11 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
 
         private void RemoveParentItemOfChild(GroupWithSelectVM parentItem)
         {
-            // Only the first selected child of each parent is removed, and the method returns at
-            // once without descending into the other children.
+            // Every selected child of this parent is removed; the loop below then descends into
+            // the children that stay.
             foreach(var item in parentItem.Children.Where(l => l.IsSelected == true).ToList())
             {
                 parentItem.Children.Remove(item);
-                return;
             }
 
             foreach(GroupWithSelectVM item in parentItem.Children)
@@ -750,7 +749,8 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
         }
 
         /// <summary>
-        /// Returns true when at least one selected item was renamed.
+        /// Returns true when at least one selected item was renamed; a service failure is thrown
+        /// to the caller.
         /// </summary>
         public bool UpdateGroup(string newGroupName)
         {
@@ -773,10 +773,12 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
             int count = 0;
             foreach(var item in selectedItems)
             {
+                // A copy is sent and waited for, so a service error ends the rename before the
+                // item's name changes or it is counted.
+                Group group = DeepClone.Copy(item.GroupItem);
+                group.name = newGroupName;
+                SELBELIAManager.Instance.UpdateGroup(item.ID, group).Wait();
                 item.Name = newGroupName;
-                // The returned task is not awaited, so service errors are not reported here and
-                // the count includes updates that may fail.
-                SELBELIAManager.Instance.UpdateGroup(item.ID, item.GroupItem);
                 count++;
             }
 

@@ -58,5 +58,24 @@ namespace IXVEVO.SCCM.DeviceGroup.Tests
             Assert.Equal(3, vm.GetSelectedItemsCount());
             Assert.Equal(new[] { parent, child, nested }, vm.GetSelectedItems());
         }
+
+        [Fact]
+        public void LocalRemovalTakesEverySelectedGroupOutOfTheTree()
+        {
+            GroupWithSelectVM nested = Node("nested");
+            GroupWithSelectVM branch = Node("branch", nested);
+            GroupWithSelectVM root = Node("root", Node("a"), Node("b"), Node("kept"), branch);
+            GroupTreeWithSelectVM vm = new GroupTreeWithSelectVM();
+            vm.GroupList.Add(root);
+            foreach (GroupWithSelectVM item in root.Children.Take(2).Concat(new[] { nested }))
+            {
+                item.IsSelected = true;
+            }
+
+            vm.RemoveParentItemOfSelectedChild();
+
+            Assert.Equal(new[] { "kept", "branch" }, root.Children.Select(g => g.ID));
+            Assert.Empty(branch.Children);
+        }
     }
 }

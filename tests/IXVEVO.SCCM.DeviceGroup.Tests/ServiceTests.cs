@@ -87,5 +87,18 @@ namespace IXVEVO.SCCM.DeviceGroup.Tests
             Assert.True(await vm.DisableSSLTLSValidAsync());
             Assert.False(new SELBELIAModel().GetDeviceList().Single(d => d.id == item.ID).enforceSslCertifcateValidation);
         }
+
+        [Fact]
+        public void TreeRenameFailsWhenTheServiceRefuses()
+        {
+            GroupWithSelectVM missing = new GroupWithSelectVM(new Group { id = "no such group", name = "Old" }) { IsSelected = true };
+            GroupWithSelectVM root = new GroupWithSelectVM(RootOf("RootCustom"));
+            root.Children.Add(missing);
+            GroupTreeWithSelectVM vm = new GroupTreeWithSelectVM();
+            vm.GroupList.Add(root);
+
+            Assert.IsType<SELBELIAException>(Record.Exception(() => vm.UpdateGroup("New"))?.GetBaseException());
+            Assert.Equal("Old", missing.Name);
+        }
     }
 }
