@@ -25,14 +25,18 @@ namespace IXVEVO.SCCM.DeviceGroup.ValidationRules
             }
             byte startIp1, startIp2, startIp3, startIp4;
             byte endIp1, endIp2, endIp3, endIp4;
-            byte.TryParse(startIpOctets[0], out startIp1);
-            byte.TryParse(startIpOctets[1], out startIp2);
-            byte.TryParse(startIpOctets[2], out startIp3);
-            byte.TryParse(startIpOctets[3], out startIp4);
-            byte.TryParse(endIpOctets[0], out endIp1);
-            byte.TryParse(endIpOctets[1], out endIp2);
-            byte.TryParse(endIpOctets[2], out endIp3);
-            byte.TryParse(endIpOctets[3], out endIp4);
+            if (!(byte.TryParse(startIpOctets[0], out startIp1)
+                && byte.TryParse(startIpOctets[1], out startIp2)
+                && byte.TryParse(startIpOctets[2], out startIp3)
+                && byte.TryParse(startIpOctets[3], out startIp4)
+                && byte.TryParse(endIpOctets[0], out endIp1)
+                && byte.TryParse(endIpOctets[1], out endIp2)
+                && byte.TryParse(endIpOctets[2], out endIp3)
+                && byte.TryParse(endIpOctets[3], out endIp4)))
+            {
+                return new ValidationResult(
+                    false, ValidationMessageGetter.GetResource("Ip_Invalid"));
+            }
             if (startIp1 != endIp1 || startIp2 != endIp2)
             {
                 return new ValidationResult(

@@ -323,9 +323,7 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
         {
             get { return this._mode; }
             // Keeps the two radio flags in sync. Any value other than 0 counts as range mode.
-            // ManualSelected is set through its field here, so no change notification is raised
-            // for it.
-            set { this._mode = value; this.ParentVM.SaveButtonChange(); if (_mode == 0) { this.AutoSelected = true; this.manualSelected = false; } else { this.AutoSelected = false; this.manualSelected = true; } }
+            set { this._mode = value; this.ParentVM.SaveButtonChange(); if (_mode == 0) { this.AutoSelected = true; this.ManualSelected = false; } else { this.AutoSelected = false; this.ManualSelected = true; } }
         }
 
         public bool AutoSelected

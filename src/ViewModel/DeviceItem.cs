@@ -265,8 +265,12 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
             get
             {
                 string retVal = "";
-                // Throws when groups is null, unlike GroupName. Entries are joined with CRLF, and
-                // there is no trailing break.
+                // Empty when there is no group list, which GroupName also allows. Entries are
+                // joined with CRLF, and there is no trailing break.
+                if (_deviceItem.groups == null)
+                {
+                    return retVal;
+                }
                 int count = _deviceItem.groups.Count;
                 int i = 0;
                 foreach (IXVEVO.Selbelia.Web.GroupMgmt.Group group in _deviceItem.groups)
