@@ -497,7 +497,7 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
                     while (e.InnerException != null)
                         e = e.InnerException;
                     if (e is SELBELIAException)
-                        errorMsg = ((SELBELIAException)e).ToString();
+                        errorMsg = e.ToString();
 
                 }
                 return false;
@@ -576,7 +576,7 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
                     while (e.InnerException != null)
                         e = e.InnerException;
                     if (e is SELBELIAException)
-                        errorMsg = ((SELBELIAException)e).ToString();
+                        errorMsg = e.ToString();
 
                 }
                 return false;
@@ -618,7 +618,7 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
                 while (e.InnerException != null)
                     e = e.InnerException;
                 if (e is SELBELIAException)
-                    errorMsg = ((SELBELIAException)e).ToString();
+                    errorMsg = e.ToString();
 
             }
             return null;
@@ -711,7 +711,7 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
                     while (e.InnerException != null)
                         e = e.InnerException;
                     if (e is SELBELIAException)
-                        errorMsg = ((SELBELIAException)e).ToString();
+                        errorMsg = e.ToString();
                 }
                 return false;
             });
@@ -898,7 +898,7 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
                     while (e.InnerException != null)
                         e = e.InnerException;
                     if (e is SELBELIAException)
-                        errorMsg = ((SELBELIAException)e).ToString();
+                        errorMsg = e.ToString();
 
                 }
                 return addedAmount;
@@ -1107,7 +1107,7 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
                     while (e.InnerException != null)
                         e = e.InnerException;
                     if (e is SELBELIAException)
-                        errorMsg = ((SELBELIAException)e).ToString();
+                        errorMsg = e.ToString();
                 }
                 return removeAmount;
             });
@@ -1178,7 +1178,7 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
                     while (e.InnerException != null)
                         e = e.InnerException;
                     if (e is SELBELIAException)
-                        errorMsg = ((SELBELIAException)e).ToString();
+                        errorMsg = e.ToString();
                 }
                 return false;
             });
@@ -1257,7 +1257,7 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
                     while (e.InnerException != null)
                         e = e.InnerException;
                     if (e is SELBELIAException)
-                        errorMsg = ((SELBELIAException)e).ToString();
+                        errorMsg = e.ToString();
                 }
                 return false;
             });
@@ -1330,7 +1330,7 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
                     while (e.InnerException != null)
                         e = e.InnerException;
                     if (e is SELBELIAException)
-                        errorMsg = ((SELBELIAException)e).ToString();
+                        errorMsg = e.ToString();
                 }
                 return false;
             });
@@ -1380,7 +1380,7 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
                     while (e.InnerException != null)
                         e = e.InnerException;
                     if (e is SELBELIAException)
-                        errorMsg = ((SELBELIAException)e).ToString();
+                        errorMsg = e.ToString();
 
                 }
                 return false;
@@ -1414,7 +1414,7 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
                     while (e.InnerException != null)
                         e = e.InnerException;
                     if (e is SELBELIAException)
-                        errorMsg = ((SELBELIAException)e).ToString();
+                        errorMsg = e.ToString();
 
                 }
                 return false;

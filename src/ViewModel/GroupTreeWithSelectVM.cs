@@ -214,15 +214,15 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
 
                     return true;
                 }
-                catch(Exception le)
+                catch(Exception e)
                 {
-                    errorMsg = le.Message;
+                    errorMsg = e.Message;
                     // The innermost exception is sought so a service-specific error can replace
                     // the generic task failure text.
-                    while(le.InnerException != null)
-                        le = le.InnerException;
+                    while(e.InnerException != null)
+                        e = e.InnerException;
 
-                    SELBELIAException exception = le as SELBELIAException;
+                    SELBELIAException exception = e as SELBELIAException;
                     if(exception != null)
                         errorMsg = exception.ToString();
                 }
@@ -550,13 +550,13 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
 
                     return true;
                 }
-                catch(Exception le)
+                catch(Exception e)
                 {
-                    errorMsg = le.Message;
-                    while(le.InnerException != null)
-                        le = le.InnerException;
+                    errorMsg = e.Message;
+                    while(e.InnerException != null)
+                        e = e.InnerException;
 
-                    SELBELIAException exception = le as SELBELIAException;
+                    SELBELIAException exception = e as SELBELIAException;
                     if(exception != null)
                         errorMsg = exception.ToString();
                 }
@@ -620,13 +620,13 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
 
                     return true;
                 }
-                catch(Exception le)
+                catch(Exception e)
                 {
-                    errorMsg = le.Message;
-                    while(le.InnerException != null)
-                        le = le.InnerException;
+                    errorMsg = e.Message;
+                    while(e.InnerException != null)
+                        e = e.InnerException;
 
-                    SELBELIAException exception = le as SELBELIAException;
+                    SELBELIAException exception = e as SELBELIAException;
                     if(exception != null)
                         errorMsg = exception.ToString();
                 }
@@ -699,13 +699,13 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
                     // selected items, not a count confirmed by the service.
                     deletedItemCount = selectedItemList.Count;
                 }
-                catch(Exception le)
+                catch(Exception e)
                 {
-                    errorMsg = le.Message;
-                    while(le.InnerException != null)
-                        le = le.InnerException;
+                    errorMsg = e.Message;
+                    while(e.InnerException != null)
+                        e = e.InnerException;
 
-                    SELBELIAException exception = le as SELBELIAException;
+                    SELBELIAException exception = e as SELBELIAException;
                     if(exception != null)
                         errorMsg = exception.ToString();
                 }

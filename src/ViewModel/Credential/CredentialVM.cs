@@ -235,10 +235,10 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel.Credential
                         e = e.InnerException;
                     }
 
-                    SELBELIAException hex = e as SELBELIAException;
-                    if (hex != null)
+                    SELBELIAException exception = e as SELBELIAException;
+                    if (exception != null)
                     {
-                        errorMsg = hex.ToString();
+                        errorMsg = exception.ToString();
                     }
                 }
 
@@ -334,10 +334,10 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel.Credential
                         e = e.InnerException;
                     }
 
-                    SELBELIAException hex = e as SELBELIAException;
-                    if (hex != null)
+                    SELBELIAException exception = e as SELBELIAException;
+                    if (exception != null)
                     {
-                        errorMsg = hex.ToString();
+                        errorMsg = exception.ToString();
                     }
                 }
 
@@ -416,10 +416,10 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel.Credential
                         e = e.InnerException;
                     }
 
-                    SELBELIAException hex = e as SELBELIAException;
-                    if (hex != null)
+                    SELBELIAException exception = e as SELBELIAException;
+                    if (exception != null)
                     {
-                        errorMsg = hex.ToString();
+                        errorMsg = exception.ToString();
                     }
                 }
 
@@ -488,10 +488,10 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel.Credential
                         e = e.InnerException;
                     }
 
-                    SELBELIAException hex = e as SELBELIAException;
-                    if (hex != null)
+                    SELBELIAException exception = e as SELBELIAException;
+                    if (exception != null)
                     {
-                        errorMsg = hex.ToString();
+                        errorMsg = exception.ToString();
                     }
                 }
 
