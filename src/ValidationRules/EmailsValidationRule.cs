@@ -20,8 +20,8 @@ namespace IXVEVO.SCCM.DeviceGroup.ValidationRules
                     false, "Abnormal case!!!, please restart the program");
             }
             var str = value as string;
-            var allowedChars = new[] { ' ', ',', ';', '\t' };
-            var emailAddos = new List<string>();
+            var separators = new[] { ' ', ',', ';', '\t' };
+            var emailAddresses = new List<string>();
             
             if (String.IsNullOrWhiteSpace(str))
             {
@@ -29,10 +29,10 @@ namespace IXVEVO.SCCM.DeviceGroup.ValidationRules
             }
             else
             {
-                emailAddos.AddRange(str.Split(allowedChars));
-                if(emailAddos.Count>0)
+                emailAddresses.AddRange(str.Split(separators));
+                if(emailAddresses.Count>0)
                 {
-                    foreach(var addr in emailAddos)
+                    foreach(var addr in emailAddresses)
                     {
                         if(!String.IsNullOrWhiteSpace(addr))
                         {

@@ -77,7 +77,7 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
                     return false;
                 }
 
-                if (DiscoveryMode == 0)// Automatic Mode
+                if (DiscoveryMode == (int)DiscoverMode.AUTOMATIC)
                 {
                     AutomaticDiscoveryVM autoDiscovery = VMList[0] as AutomaticDiscoveryVM;
                     if (autoDiscovery.Mode == 0)
@@ -104,8 +104,8 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
                 }
                 else
                 {
-                    ManualDiscoveryVM manu = VMList[1] as ManualDiscoveryVM;
-                    if (manu.IpHostList.Count == 0)
+                    ManualDiscoveryVM manualDiscovery = VMList[1] as ManualDiscoveryVM;
+                    if (manualDiscovery.IpHostList.Count == 0)
                     {
                         return false;
                     }
@@ -162,7 +162,7 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
                     discoveryJob.groupId = groupId;
                     // In automatic mode with Mode outside 0..1, no type is set and the job goes
                     // out with only the group id.
-                    if (DiscoveryMode == 0) // Automatic Mode
+                    if (DiscoveryMode == (int)DiscoverMode.AUTOMATIC)
                     {
                         AutomaticDiscoveryVM autoDiscovery = VMList[0] as AutomaticDiscoveryVM;
                         if (autoDiscovery.Mode == 0)
@@ -179,14 +179,14 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
                             discoveryJob.endIPRange = autoDiscovery.EndIp;
                         }
                     }
-                    else if (DiscoveryMode == 1) // Manual Mode
+                    else if (DiscoveryMode == (int)DiscoverMode.MANUA)
                     {
-                        ManualDiscoveryVM mnvView = VMList[1] as ManualDiscoveryVM;
+                        ManualDiscoveryVM manualDiscovery = VMList[1] as ManualDiscoveryVM;
                         discoveryJob.discoveryType = "Immediate";
                         discoveryJob.ipAddresses = new List<string>();
                         // Only the address of each entry is sent. Host names in the list are not
                         // part of the job.
-                        foreach (IpHostname item in mnvView.IpHostList)
+                        foreach (IpHostname item in manualDiscovery.IpHostList)
                         {
                             discoveryJob.ipAddresses.Add(item.IPAddress);
                         }

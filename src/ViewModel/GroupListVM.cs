@@ -16,11 +16,11 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
     /// </summary>
     public class GroupListVM : ViewModelBase
     {
-        private readonly System.Windows.Threading.Dispatcher _Dispatcher;
+        private readonly Dispatcher _Dispatcher;
         private string errorMsg = "";
 
-        private System.Collections.ObjectModel.ObservableCollection<GroupVM> _GroupList = new System.Collections.ObjectModel.ObservableCollection<GroupVM>();
-        public System.Collections.ObjectModel.ObservableCollection<GroupVM> GroupList
+        private ObservableCollection<GroupVM> _GroupList = new ObservableCollection<GroupVM>();
+        public ObservableCollection<GroupVM> GroupList
         {
             get { return _GroupList; }
             set { _GroupList = value; this.OnPropertyChanged("GroupList"); }
@@ -41,7 +41,7 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
         {
             // Captures the dispatcher of the constructing thread; all GroupList changes are
             // marshalled back to it, since the loaders run on pool threads.
-            _Dispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
+            _Dispatcher = Dispatcher.CurrentDispatcher;
         }
 
         public async Task<bool> Refresh()
@@ -116,10 +116,10 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
                     // list updates go through Invoke.
                     getGroupTask.Wait();
                     
-                    List<Group> op = getGroupTask.Result;
+                    List<Group> groups = getGroupTask.Result;
                     ObservableCollection<GroupVM> Items = new ObservableCollection<GroupVM>();
 
-                    foreach (Group item in op)
+                    foreach (Group item in groups)
                     {
                         Items.Add(new GroupVM(item));
                     }
@@ -143,17 +143,17 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
                     }
                     return true;
                 }
-                catch (Exception ee)
+                catch (Exception e)
                 {
-                    errorMsg = ee.Message;
+                    errorMsg = e.Message;
                     // Prefers the innermost exception's text when it is an SELBELIAException, since
                     // wait wrappers hide it behind AggregateException.
-                    while (ee.InnerException != null)
-                        ee = ee.InnerException;
-                    SELBELIAException he = ee as SELBELIAException;
-                    if (he != null)
+                    while (e.InnerException != null)
+                        e = e.InnerException;
+                    SELBELIAException exception = e as SELBELIAException;
+                    if (exception != null)
                     {
-                        errorMsg = he.ToString();
+                        errorMsg = exception.ToString();
                     }
                 }
                 return false;
@@ -167,16 +167,16 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
         /// </summary>
         private void AddItemByParent(GroupVM itemBase, ObservableCollection<GroupVM> list)
         {
-            foreach (GroupVM lst in list)
+            foreach (GroupVM child in list)
             {
-                if (itemBase.ID == lst.ParentGroupId && lst.Level == -1)
+                if (itemBase.ID == child.ParentGroupId && child.Level == -1)
                 {
-                    lst.Level = itemBase.Level + 1;
+                    child.Level = itemBase.Level + 1;
                     _Dispatcher.Invoke(new Action(() =>
                     {
-                        GroupList.Add(lst);
+                        GroupList.Add(child);
                     }));
-                    AddItemByParent(lst, list);
+                    AddItemByParent(child, list);
                 }
             }
         }
@@ -186,11 +186,11 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
         /// </summary>
         public bool ExistSameGroupName(string newGroupName)
         {
-            bool op = false;
-            List<GroupVM> gl = GroupList.Where(l => l.Name == newGroupName).ToList<GroupVM>();
-            if (gl != null && gl.Count > 0)
-                op = true;
-            return op;
+            bool exists = false;
+            List<GroupVM> sameNameGroups = GroupList.Where(l => l.Name == newGroupName).ToList<GroupVM>();
+            if (sameNameGroups != null && sameNameGroups.Count > 0)
+                exists = true;
+            return exists;
         }
 
         #region For Move functionality
@@ -213,10 +213,10 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
                     Task<List<Group>> getGroupTask = SELBELIAManager.Instance.GetGroups();
                     getGroupTask.Wait();
 
-                    List<Group> op = getGroupTask.Result;
+                    List<Group> groups = getGroupTask.Result;
                     ObservableCollection<GroupVM> Items = new ObservableCollection<GroupVM>();
 
-                    foreach (Group item in op)
+                    foreach (Group item in groups)
                     {
                         Items.Add(new GroupVM(item));
                     }
@@ -240,15 +240,15 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
                     }
                     return true;
                 }
-                catch (Exception ee)
+                catch (Exception e)
                 {
-                    errorMsg = ee.Message;
-                    while (ee.InnerException != null)
-                        ee = ee.InnerException;
-                    SELBELIAException he = ee as SELBELIAException;
-                    if (he != null)
+                    errorMsg = e.Message;
+                    while (e.InnerException != null)
+                        e = e.InnerException;
+                    SELBELIAException exception = e as SELBELIAException;
+                    if (exception != null)
                     {
-                        errorMsg = he.ToString();
+                        errorMsg = exception.ToString();
                     }
                 }
                 return false;
@@ -257,18 +257,18 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
 
         private void AddItemByParentExceptOur(GroupVM itemBase, ObservableCollection<GroupVM> list,string groupId)
         {
-            foreach (GroupVM lst in list)
+            foreach (GroupVM child in list)
             {
                 // Skipping the group stops recursion here, so its descendants stay at -1 and are
                 // left out too.
-                if (lst.ID != groupId && itemBase.ID == lst.ParentGroupId && lst.Level == -1)
+                if (child.ID != groupId && itemBase.ID == child.ParentGroupId && child.Level == -1)
                 {
-                    lst.Level = itemBase.Level + 1;
+                    child.Level = itemBase.Level + 1;
                     _Dispatcher.Invoke(new Action(() =>
                     {
-                        GroupList.Add(lst);
+                        GroupList.Add(child);
                     }));
-                    AddItemByParentExceptOur(lst, list, groupId);
+                    AddItemByParentExceptOur(child, list, groupId);
                 }
             }
         }
@@ -316,14 +316,14 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel
 
                     return true;
                 }
-                catch (Exception ee)
+                catch (Exception e)
                 {
-                    errorMsg = ee.Message;
-                    while (ee.InnerException != null)
-                        ee = ee.InnerException;
-                    SELBELIAException he = ee as SELBELIAException;
-                    if (he != null)
-                        errorMsg = he.ToString();
+                    errorMsg = e.Message;
+                    while (e.InnerException != null)
+                        e = e.InnerException;
+                    SELBELIAException exception = e as SELBELIAException;
+                    if (exception != null)
+                        errorMsg = exception.ToString();
                 }
                 return false;
             });

@@ -111,14 +111,14 @@ namespace IXVEVO.SCCM.DeviceGroup.View.Content
             }
 
             // Checks the start and end text as a pair, not each box alone.
-            ValidationResult relust = ValidationRules.IpRangeValidationRule.Validate(this.ui_startRange.Text, this.ui_endRange.Text);
-            vm.NotifyIpRangeValidaton(relust.IsValid);
+            ValidationResult result = ValidationRules.IpRangeValidationRule.Validate(this.ui_startRange.Text, this.ui_endRange.Text);
+            vm.NotifyIpRangeValidaton(result.IsValid);
 
-            if (!relust.IsValid)
+            if (!result.IsValid)
             {
                 // The tooltip is set only on failure, so an older message stays after the range
                 // becomes valid.
-                image_invalid.ToolTip = relust.ErrorContent;
+                image_invalid.ToolTip = result.ErrorContent;
             }
 
         }

@@ -34,11 +34,11 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel.Credential
         }
         public override void SetDefaultCredential()
         {
-            var cre = new SnmpV1ReadCommunityDevicecredential();
-            cre.isSnmpV1GetCommunityNameSet = false;
-            cre.readCommunityName = "";
-            cre.isSnmpV1GetCommunityNameUpdated = false;
-            SetCredential(cre);
+            var readCommunityCredential = new SnmpV1ReadCommunityDevicecredential();
+            readCommunityCredential.isSnmpV1GetCommunityNameSet = false;
+            readCommunityCredential.readCommunityName = "";
+            readCommunityCredential.isSnmpV1GetCommunityNameUpdated = false;
+            SetCredential(readCommunityCredential);
         }
         #endregion
 

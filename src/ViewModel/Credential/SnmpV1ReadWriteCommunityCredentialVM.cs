@@ -33,11 +33,11 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel.Credential
         }
         public override void SetDefaultCredential()
         {
-            var cre = new SnmpV1ReadWriteCommunityDeviceCredential();
-            cre.isSnmpV1SetCommunityNameSet = false;
-            cre.readWriteCommunityName = "";
-            cre.isSnmpV1SetCommunityNameSetUpdated = false;
-            SetCredential(cre);
+            var readWriteCommunityCredential = new SnmpV1ReadWriteCommunityDeviceCredential();
+            readWriteCommunityCredential.isSnmpV1SetCommunityNameSet = false;
+            readWriteCommunityCredential.readWriteCommunityName = "";
+            readWriteCommunityCredential.isSnmpV1SetCommunityNameSetUpdated = false;
+            SetCredential(readWriteCommunityCredential);
         }
         #endregion
 

@@ -13,7 +13,7 @@ namespace IXVEVO.SCCM.DeviceGroup.ViewModel.Credential
     /// </summary>
     public class SnmpV3CredentialVM : CredentialSubItemVM<SnmpV3Devicecredential>
     {
-        #region  WPC_4742_New SNMP V3 authentication
+        #region SNMP V3 authentication
         public SnmpV3CredentialVM(CredentialsVM parentVM)
             : base(parentVM)
         {
