@@ -65,14 +65,14 @@ namespace IXVEVO.SCCM.DeviceGroup
             {
                 // Window.GetWindow on a Window returns that window itself, so both calls reach
                 // this dialog's own progress cover.
-                IAsyncProgressVisible op = Window.GetWindow(this) as IAsyncProgressVisible;
+                IAsyncProgressVisible progressVisible = Window.GetWindow(this) as IAsyncProgressVisible;
                 if (value)
                 {
-                    op.OnAsyncOperationStarted(this);
+                    progressVisible.OnAsyncOperationStarted(this);
                 }
                 else
                 {
-                    op.OnAsyncOperationFinished(this);
+                    progressVisible.OnAsyncOperationFinished(this);
                 }
             }
         }
